@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Start is overridden empty, so the collider link and initial disabling of the base class do not
-/// happen.
+/// Start calls the base class, which links the collider and disables it until an attack.
 /// </summary>
 public class ChargeAbility : BaseAbility
 {
     protected override void Start()
     {
-
+        base.Start();
     }
 
     protected override void Update()

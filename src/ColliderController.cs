@@ -12,10 +12,10 @@ public class ColliderController : MonoBehaviour
     private List<IEnemy> _enemies = new List<IEnemy>();
     private BaseAbility _ability;
 
-    private void Start()
+    private void Awake()
     {
-        // The collider is fetched here, so SetColliderEnabled from another Start may run before
-        // this and find it unset.
+        // Fetched in Awake, which runs before every Start, so SetColliderEnabled from another
+        // Start finds it set.
         _collider = GetComponent<Collider>();
     }
 
