@@ -1,6 +1,5 @@
-// This program does the engine's part: it builds the level that a scene would hold, sets the
-// scripts' serialized fields as loading a scene does, runs the frames and turns typed lines into
-// input actions.
+// This program does the engine's part: it builds the level that a scene would hold, runs the frames
+// and turns typed lines into input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,18 +14,18 @@ using UnityEngine.UI;
 /// </summary>
 public class Level
 {
-    public readonly InputAction Attack = new InputAction(), AltAttack = new InputAction(), Move = new InputAction(), Mouse = new InputAction();
-    public readonly List<(Transform transform, Material bar, Material body)> Enemies = new List<(Transform, Material, Material)>();
-    public readonly List<Image> Slots = new List<Image>();
-    public AbilityParametersConfig Config { get; private set; }
-    public CharacterControllerMoving Player { get; private set; }
-    public Material PlayerBar { get; private set; }
-    public Transform Model { get; private set; }
-    public Camera Camera { get; private set; }
-    public float Elapsed { get; private set; }
+    public readonly InputAction Attack = new(), AltAttack = new(), Move = new(), Mouse = new();
+    public readonly List<(Transform transform, Material bar, Material body)> Enemies = new();
+    public readonly List<Image> Slots = new();
+    public AbilityParametersConfig Config;
+    public CharacterControllerMoving Player;
+    public Material PlayerBar;
+    public Transform Model;
+    public Camera Camera;
+    public float Elapsed;
 
     /// <summary>
-    /// Unloads whatever level is there, builds this one and runs its first frame.
+    /// Unloads the last level, builds this one and runs its first frame.
     /// </summary>
     public static Level Build<TAttack>(string abilityName) where TAttack : BaseAbility, new()
     {
@@ -35,37 +34,36 @@ public class Level
         level.Config.AbilityParameters.Add(Ability("Base Attack", 0.3f, 0.5f));
         level.Config.AbilityParameters.Add(Ability("Charge", 0.5f, 2f));
 
-        var ground = new GameObject("Ground");
-        ground.transform.position = new Vector3(0f, -0.5f, 0f);
-        ground.AddComponent<Collider>().size = new Vector3(10f, 1f, 10f);
+        Make("Ground", null, new Vector3(0f, -0.5f, 0f)).AddComponent<Collider>().size = new Vector3(10f, 1f, 10f);
 
-        var player = new GameObject("Player");
+        var player = Make("Player");
         var body = player.AddComponent<CharacterController>();
         level.Player = player.AddComponent<CharacterControllerMoving>();
-        var playerBar = Child("HP Bar", player.transform, new Vector3(0f, 2f, 0f)).AddComponent<MeshRenderer>();
+        var playerBar = Make("HP Bar", player).AddComponent<MeshRenderer>();
         level.PlayerBar = playerBar.material;
         var playerUI = Set(player.AddComponent<CharacterUIController>(), ("_hpBar", playerBar));
         Set(player.AddComponent<CharacterParametersController>(), ("_uiController", playerUI));
-        level.Model = Child("Model", player.transform, Vector3.zero).transform;
-        var hitbox = Child("Hitbox", level.Model, new Vector3(0f, 0f, 1.5f));
+        var model = Make("Model", player);
+        level.Model = model.transform;
+        var hitbox = Make("Hitbox", model, new Vector3(0f, 0f, 1.5f));
         hitbox.AddComponent<Collider>().size = new Vector3(2f, 2f, 2f);
         var attack = hitbox.AddComponent<TAttack>();
         Set(attack, ("_abilityName", abilityName), ("_colliderController", hitbox.AddComponent<ColliderController>()), ("_particles", hitbox.AddComponent<ParticleSystem>()));
 
-        var rig = new GameObject("Camera Rig");
-        level.Camera = Child("Camera", rig.transform, new Vector3(0f, 10f, 0f)).AddComponent<Camera>();
+        var rig = Make("Camera Rig");
+        level.Camera = Make("Camera", rig, new Vector3(0f, 10f, 0f)).AddComponent<Camera>();
         var cameraController = Set(rig.AddComponent<CameraController>(), ("_camera", level.Camera), ("_cameraTransform", rig.transform));
 
         var enemies = new List<EnemyController> { level.Enemy("Front Enemy", new Vector3(0f, 0f, 2.5f)), level.Enemy("Side Enemy", new Vector3(4f, 0f, 0f)) };
-        Set(new GameObject("Level").AddComponent<LevelController>(), ("_character", level.Player), ("_enemies", enemies), ("_cameraController", cameraController));
+        Set(Make("Level").AddComponent<LevelController>(), ("_character", level.Player), ("_enemies", enemies), ("_cameraController", cameraController));
 
-        var canvas = new GameObject("Canvas");
+        var canvas = Make("Canvas");
         var slots = new List<UIAbilityController>();
         for (int i = 0; i < 2; i++)
         {
-            var slot = Child("Slot " + i, canvas.transform, Vector3.zero);
-            var background = Child("Background", slot.transform, Vector3.zero).AddComponent<Image>();
-            level.Slots.Add(Child("Fill", slot.transform, Vector3.zero).AddComponent<Image>());
+            var slot = Make("Slot " + i, canvas);
+            level.Slots.Add(Make("Fill", slot).AddComponent<Image>());
+            var background = Make("Background", slot).AddComponent<Image>();
             slots.Add(Set(slot.AddComponent<UIAbilityController>(), ("_image", level.Slots[i]), ("_background", background)));
         }
         var levelUI = Set(canvas.AddComponent<LevelUIController>(), ("_uiControllers", slots), ("_abilityConfig", level.Config));
@@ -79,18 +77,12 @@ public class Level
         return level;
     }
 
-    /// <summary>
-    /// Runs one frame of 1/60 s.
-    /// </summary>
     public void Frame()
     {
         Engine.Step(1f / 60f);
         Elapsed += 1f / 60f;
     }
 
-    /// <summary>
-    /// Runs frames at 60 a second for the given time.
-    /// </summary>
     public void Wait(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds * 60f); i++)
@@ -101,9 +93,8 @@ public class Level
 
     private EnemyController Enemy(string name, Vector3 position)
     {
-        var enemy = new GameObject(name);
-        enemy.transform.position = position;
-        var bar = Child("HP Bar", enemy.transform, new Vector3(0f, 2f, 0f)).AddComponent<MeshRenderer>();
+        var enemy = Make(name, null, position);
+        var bar = Make("HP Bar", enemy).AddComponent<MeshRenderer>();
         var body = enemy.AddComponent<MeshRenderer>();
         Enemies.Add((enemy.transform, bar.material, body.material));
         var ui = Set(enemy.AddComponent<EnemyUIController>(), ("_hpBar", bar));
@@ -111,33 +102,25 @@ public class Level
         return Set(enemy.AddComponent<EnemyController>(), ("_characterController", enemy.AddComponent<CharacterController>()), ("_renderer", body), ("_parameterController", parameters));
     }
 
-    private static AbilityParameters Ability(string name, float time, float cooldownTime)
-    {
-        return Set(new AbilityParameters(), ("_name", name), ("_preTime", 0f), ("_time", time), ("_cooldownTime", cooldownTime), ("_sprite", new Sprite { name = name }));
-    }
+    private static AbilityParameters Ability(string name, float time, float cooldownTime) =>
+        Set(new AbilityParameters(), ("_name", name), ("_time", time), ("_cooldownTime", cooldownTime), ("_sprite", new Sprite()));
 
-    private static GameObject Child(string name, Transform parent, Vector3 localPosition)
+    private static GameObject Make(string name, GameObject parent = null, Vector3 localPosition = default)
     {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent);
-        child.transform.localPosition = localPosition;
-        return child;
+        var made = new GameObject(name);
+        made.transform.SetParent(parent?.transform);
+        made.transform.localPosition = localPosition;
+        return made;
     }
 
     /// <summary>
-    /// Sets fields by name, whatever their access, as the engine does when it loads a scene.
+    /// Sets serialized fields by name, as loading a scene does.
     /// </summary>
     private static T Set<T>(T target, params (string name, object value)[] fields)
     {
-        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         foreach (var (name, value) in fields)
         {
-            Type type = target.GetType();
-            while (type.GetField(name, flags) == null)
-            {
-                type = type.BaseType;
-            }
-            type.GetField(name, flags).SetValue(target, value);
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
         return target;
     }
@@ -145,73 +128,54 @@ public class Level
 
 public static class Program
 {
-    private const string Commands = "commands: move X Y (move 0 0 lets go) | mouse X Y (screen pixel) | attack | alt | wait SECONDS";
-
     public static int Main()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Level level = Level.Build<BaseAttack>("Base Attack");
-        string line;
-        while ((line = Console.ReadLine()) != null)
+        for (string line; (line = Console.ReadLine()) != null;)
         {
-            if (Run(level, line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+            if (!Run(level, line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
             {
-                Print(level);
+                Console.WriteLine("commands: move X Y (0 0 lets go), mouse X Y (a pixel), attack, alt, wait SECONDS");
+                continue;
             }
-            else
+            string slots = string.Join(" ", level.Slots.Select(s => s.fillAmount.ToString("F2")));
+            Console.WriteLine($"t={level.Elapsed:F2} player {level.Player.transform.position} facing {level.Model.forward} camera {level.Camera.transform.position} slots {slots}");
+            foreach (var (transform, bar, body) in level.Enemies)
             {
-                Console.WriteLine(Commands);
+                Console.WriteLine($"  enemy {transform.position} bar {bar.GetFloat("_Value"):F2} flash {body.GetFloat("_ImpactAmount"):F2}");
             }
         }
         Engine.Unload();
         return 0;
     }
 
+    /// <summary>
+    /// Turns a typed line into input and runs its frames; false when it is no command.
+    /// </summary>
     private static bool Run(Level level, string[] words)
     {
-        var numbers = new List<float>();
-        foreach (string word in words.Skip(1))
+        float[] n = words.Skip(1).Select(w => float.TryParse(w, out float x) ? x : float.NaN).ToArray();
+        string command = n.Any(float.IsNaN) ? null : words.FirstOrDefault() + "/" + n.Length;
+        InputAction action = command switch { "move/2" => level.Move, "mouse/2" => level.Mouse, "attack/0" => level.Attack, "alt/0" => level.AltAttack, _ => null };
+        if (command == "wait/1")
         {
-            if (!float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out float number))
-            {
-                return false;
-            }
-            numbers.Add(number);
+            level.Wait(n[0]);
+            return true;
         }
-        switch ((words.FirstOrDefault(), numbers.Count))
+        if (action == null)
         {
-            case ("move", 2) when numbers[0] == 0f && numbers[1] == 0f:
-                level.Move.Cancel();
-                break;
-            case ("move", 2):
-                level.Move.Perform(new Vector2(numbers[0], numbers[1]));
-                break;
-            case ("mouse", 2):
-                level.Mouse.Perform(new Vector2(numbers[0], numbers[1]));
-                break;
-            case ("attack", 0):
-                level.Attack.Perform(1f);
-                break;
-            case ("alt", 0):
-                level.AltAttack.Perform(1f);
-                break;
-            case ("wait", 1):
-                level.Wait(numbers[0]);
-                return true;
-            default:
-                return false;
+            return false;
+        }
+        if (action == level.Move && n[0] == 0f && n[1] == 0f)
+        {
+            action.Cancel();
+        }
+        else
+        {
+            action.Perform(n.Length == 0 ? 1f : new Vector2(n[0], n[1]));
         }
         level.Frame();
         return true;
-    }
-
-    private static void Print(Level level)
-    {
-        string slots = string.Join(" ", level.Slots.Select(s => s.fillAmount.ToString("F2", CultureInfo.InvariantCulture)));
-        Console.WriteLine(FormattableString.Invariant($"t={level.Elapsed:F2} player {level.Player.transform.position} facing {level.Model.forward} camera {level.Camera.transform.position} slots {slots}"));
-        for (int i = 0; i < level.Enemies.Count; i++)
-        {
-            var (transform, bar, body) = level.Enemies[i];
-            Console.WriteLine(FormattableString.Invariant($"  enemy {i + 1} {transform.position} bar {bar.GetFloat("_Value"):F2} flash {body.GetFloat("_ImpactAmount"):F2}"));
-        }
     }
 }
