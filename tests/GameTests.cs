@@ -31,12 +31,13 @@ public class GameTests
     }
 
     [Fact]
-    public void AimingTurnsTheModelToThePointedGroundOnly()
+    public void AimingTurnsTheModelToGroundWithin50Units()
     {
         Level level = Level.Build<BaseAttack>("Base Attack");
         level.Mouse.Perform(new Vector2(600f, 300f));
         Near(new Vector3(1f, 0f, 0f), level.Model.forward);
-        level.Mouse.Perform(new Vector2(0f, 300f));
+        level.Camera.transform.localPosition = new Vector3(0f, 60f, 0f);
+        level.Mouse.Perform(new Vector2(400f, 500f));
         Near(new Vector3(1f, 0f, 0f), level.Model.forward);
     }
 
@@ -48,6 +49,7 @@ public class GameTests
         level.Wait(0.2f);
         Assert.Equal(0.7f, Bar(level, 0), 3);
         level.Attack.Perform(1f);
+        Assert.True(level.Slots[0].fillAmount > 0.2f);
         level.Wait(0.2f);
         PlaceFrontEnemyInReach(level);
         level.Attack.Perform(1f);
