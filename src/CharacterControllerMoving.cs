@@ -120,7 +120,7 @@ public class CharacterControllerMoving : MonoBehaviour
             Transform wTile = hit.transform;
             Vector3 direction = new Vector3(hit.point.x, _characterTransform.position.y, hit.point.z);
             _characterTransform.LookAt(direction);
-            Debug.DrawLine(ray.origin, ray.direction * 50f, Color.green);
+            Debug.DrawLine(ray.origin, ray.origin + ray.direction * 50f, Color.green);
         }
     }
 

@@ -33,8 +33,6 @@ public class EnemyController : MonoBehaviour, IEnemy
 
         _timer = DOTween.Sequence().SetAutoKill(false);
         _timer.SetId("pushTimer");
-        // The id "pushTimer" is shared by every enemy, so restarting it by id restarts every
-        // enemy's push timer at once.
         _timer.PrependInterval(_pushTime);
         _timer.AppendCallback(StopPushing);
         DOTween.Pause("pushTimer");
@@ -81,7 +79,7 @@ public class EnemyController : MonoBehaviour, IEnemy
         // Knockback points from attacker to enemy; if both positions coincide the normalized
         // vector is zero and there is no push.
         _pushingDirection = (transform.position - characterTransform.position).normalized;
-        DOTween.Restart("pushTimer");
+        _timer.Restart();
 
         var sequence = DOTween.Sequence();
 

@@ -27,14 +27,7 @@ public static class DOTween
     /// <summary>
     /// Plays every tween with this id again from its start.
     /// </summary>
-    public static void Restart(object id)
-    {
-        _tweens.FindAll(t => Equals(t.id, id)).ForEach(t =>
-        {
-            t.Rewind();
-            t.playing = true;
-        });
-    }
+    public static void Restart(object id) => _tweens.FindAll(t => Equals(t.id, id)).ForEach(t => t.Restart());
 
     internal static T Add<T>(T tween) where T : Tween
     {
@@ -200,6 +193,15 @@ public static class TweenExtensions
     {
         tween.id = id;
         return tween;
+    }
+
+    /// <summary>
+    /// Plays this tween again from its start.
+    /// </summary>
+    public static void Restart(this Tween tween)
+    {
+        tween.Rewind();
+        tween.playing = true;
     }
 
     public static T Play<T>(this T tween) where T : Tween

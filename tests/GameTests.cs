@@ -80,6 +80,7 @@ public class GameTests
         level.Wait(0.2f);
         Assert.Equal(0f, level.Enemies[0].body.GetFloat("_ImpactAmount"));
         Assert.Equal(camera, level.Camera.transform.position);
+        level.Enemies[1].transform.position = new Vector3(1f, 0f, 2f);
         level.Wait(0.2f);
         Vector3 pushed = level.Enemies[0].transform.position;
         Near(new Vector3(0f, 0f, 1f), (pushed - start).normalized);
