@@ -117,7 +117,6 @@ public class CharacterControllerMoving : MonoBehaviour
         // Pointer positions with nothing within 50 units under them leave the facing unchanged.
         if (Physics.Raycast(ray, out RaycastHit hit, 50f))
         {
-            Transform wTile = hit.transform;
             Vector3 direction = new Vector3(hit.point.x, _characterTransform.position.y, hit.point.z);
             _characterTransform.LookAt(direction);
             Debug.DrawLine(ray.origin, ray.origin + ray.direction * 50f, Color.green);

@@ -34,8 +34,7 @@ public class LevelUIController : MonoBehaviour
     /// </summary>
     public void OnCooldown(string abilityName)
     {
-        int index = -1;
-        index = _abilityConfig.AbilityParameters.FindIndex(x => x.Name == abilityName);
+        int index = _abilityConfig.AbilityParameters.FindIndex(x => x.Name == abilityName);
         if (index < 0)
         {
             return;

@@ -37,7 +37,7 @@ public class UIAbilityController : MonoBehaviour
             return;
         }
         _image.fillAmount = 0;
-        var fill = _image.DOFillAmount(1, (_abilityParameters.CooldownTime + _abilityParameters.Time) - 0.1f).Play();
+        _image.DOFillAmount(1, (_abilityParameters.CooldownTime + _abilityParameters.Time) - 0.1f).Play();
     }
 
     private void ResetProgress()
