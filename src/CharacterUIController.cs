@@ -24,12 +24,12 @@ public class CharacterUIController : MonoBehaviour
     public void SetMaxHP(int maxHP)
     {
         _maxHP = maxHP;
-        _hpBar.material.SetFloat(_valueName, (float)_currentHP / (float)_maxHP);
+        _hpBar.material.SetFloat(_valueName, (float)_currentHP / _maxHP);
     }
 
     public void SetCurrentHP(int currentHP)
     {
         _currentHP = currentHP;
-        _hpBar.material.SetFloat(_valueName, (float)_currentHP / (float)_maxHP);
+        _hpBar.material.SetFloat(_valueName, (float)_currentHP / _maxHP);
     }
 }

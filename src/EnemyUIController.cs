@@ -23,12 +23,12 @@ public class EnemyUIController : MonoBehaviour
     public void SetMaxHP(int maxHP)
     {
         _maxHP = maxHP;
-        _hpBar.material.SetFloat(_valueName, (float)_currentHP / (float)_maxHP);
+        _hpBar.material.SetFloat(_valueName, (float)_currentHP / _maxHP);
     }
 
     public void SetCurrentHP(int currentHP)
     {
         _currentHP = currentHP;
-        _hpBar.material.SetFloat(_valueName, (float)_currentHP / (float)_maxHP);
+        _hpBar.material.SetFloat(_valueName, (float)_currentHP / _maxHP);
     }
 }
